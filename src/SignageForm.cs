@@ -952,7 +952,7 @@ namespace ZalviVia
         }
 
         /// <summary>
-        /// SignageDB(203.0.113.10, SIGNAGE), DB정보 가져오기 GetMasterDB("", YKIHO) : defRtn이 null이 아닐 시 마지막에 있는 데이터가져오기 대문에 null해서 YKIHO가져오는 형태
+        /// SignageDB(INI config.ini SIGNAGE_DB_IP, 기본 203.0.113.10, SIGNAGE), DB정보 가져오기 GetMasterDB("", YKIHO) : defRtn이 null이 아닐 시 마지막에 있는 데이터가져오기 대문에 null해서 YKIHO가져오는 형태
         /// </summary>
         private void SetIP()
         {
@@ -960,7 +960,8 @@ namespace ZalviVia
             
             // 사이니지 DB(QR정보, 정보) 위치정보 넘겨줌.
             QR.LOG_FILE.LogWrite("SignageDB 연결 시작");
-            DBContactor.SetIP(DBContactor.DBName.SignageDB, "203.0.113.10");
+            INI.WriteConfigIfNotExists("config", "Program_Setting", "SIGNAGE_DB_IP", "203.0.113.10");
+            DBContactor.SetIP(DBContactor.DBName.SignageDB, INI.ReadConfig("config", "Program_Setting", "SIGNAGE_DB_IP"));
             DBContactor.SetID(DBContactor.DBName.SignageDB, "DB_USER_PLACEHOLDER");
             DBContactor.SetPassword(DBContactor.DBName.SignageDB, "DB_PASSWORD_PLACEHOLDER");
             DBContactor.SetName(DBContactor.DBName.SignageDB, "SIGNAGE");
