@@ -10,5 +10,6 @@ if [ -z "$DISPLAY" ]; then
     export DISPLAY=:97
     sleep 1
 fi
-export MONO_IOMAP=all
+# The web stand-in that the tests start listens here; the program reaches every host through it.
+export MONO_IOMAP=all http_proxy=http://127.0.0.1:18766 PATH="$(cd ../../../.. && pwd)/stubs/bin:$PATH"
 mono xunit.console.exe ZalviVia.Tests.dll -parallel none -noshadow "$@"
