@@ -17,5 +17,5 @@ python3 "$root/stubs/webserver.py" "${http_proxy##*:}" "$root/run/releases" "$ro
 # Mono runs under the name ZalviVia, so that Process.GetProcessesByName("ZalviVia") sees a running copy.
 cp -u "$(readlink -f "$(command -v mono)")" "$root/run/ZalviVia"
 cd "$root/run"
-export MONO_IOMAP=all PATH="$root/stubs/bin:$PATH"
+export MONO_IOMAP=all PATH="$root/stubs/bin:$PATH" LD_PRELOAD="$program/libttyioctl.so"
 exec ./ZalviVia "$program/ZalviVia.exe" "$@"

@@ -12,4 +12,5 @@ if [ -z "$DISPLAY" ]; then
 fi
 # The web stand-in that the tests start listens here; the program reaches every host through it.
 export MONO_IOMAP=all http_proxy=http://127.0.0.1:18766 PATH="$(cd ../../../.. && pwd)/stubs/bin:$PATH"
-mono xunit.console.exe ZalviVia.Tests.dll -parallel none -noshadow "$@"
+# The scanner stand-in's port opens only with the modem lines answered (stubs/ttyioctl.c).
+LD_PRELOAD="$(cd ../../../.. && pwd)/src/bin/Release/net48/libttyioctl.so" mono xunit.console.exe ZalviVia.Tests.dll -parallel none -noshadow "$@"
