@@ -29,8 +29,7 @@ namespace ZalviVia.Tests
             Db.Clinic();
             Db.Exec("INSERT INTO MOTION.PTNT_INFO VALUES (@0, 'P001', '홍길동', '010-1234-5678', '900101-1234567')", Db.Ykiho);
             Db.Exec("INSERT INTO QR.QR_INFO VALUES (@0, @1, '홍길동', '01012345678')", Db.Ykiho, Serial);
-            File.WriteAllText(Path.Combine(Application.StartupPath, "INI", "config.ini"),
-                $"[Program_Setting]\nSIGNAGE_DB_IP=127.0.0.1\nQR_ENABLED=1\nQR_COM={PortName}\n");
+            Db.Config(Application.StartupPath, $"QR_ENABLED=1\nQR_COM={PortName}\n");
 
             scanner = Process.Start(new ProcessStartInfo("sh", $"\"{Temp.Root}/stubs/scanner.sh\" {PortName} \"{ScannerEnd}\"") { UseShellExecute = false, RedirectStandardOutput = true });
             Assert.Equal("connected", scanner.StandardOutput.ReadLine());
@@ -46,6 +45,7 @@ namespace ZalviVia.Tests
                 popup.Dispose();
             form.Port?.Close();
             form.Dispose();
+            Db.Config(Application.StartupPath);
             Process.Start("kill", scanner.Id.ToString()).WaitForExit();
             scanner.WaitForExit();
         }

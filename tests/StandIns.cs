@@ -19,9 +19,14 @@ namespace ZalviVia.Tests
 
         static Db()
         {
-            // Every run points the program at this machine before a form is created.
-            Directory.CreateDirectory(Path.Combine(Application.StartupPath, "INI"));
-            File.WriteAllText(Path.Combine(Application.StartupPath, "INI", "config.ini"), "[Program_Setting]\nSIGNAGE_DB_IP=127.0.0.1\n");
+            Config(Application.StartupPath);
+        }
+
+        /// <summary>Points the program in folder at this machine's signage database, before a form is created.</summary>
+        public static void Config(string folder, string more = "")
+        {
+            Directory.CreateDirectory(Path.Combine(folder, "INI"));
+            File.WriteAllText(Path.Combine(folder, "INI", "config.ini"), "[Program_Setting]\nSIGNAGE_DB_IP=127.0.0.1\n" + more);
         }
 
         public static int Exec(string sql, params object[] values)
@@ -141,8 +146,7 @@ namespace ZalviVia.Tests
         {
             foreach (string file in Directory.GetFiles(Path.Combine(Temp.Root, "src", "bin", "Release", "net48")))
                 File.Copy(file, Path.Combine(App, Path.GetFileName(file)));
-            Directory.CreateDirectory(Path.Combine(App, "INI"));
-            File.WriteAllText(Path.Combine(App, "INI", "config.ini"), "[Program_Setting]\nSIGNAGE_DB_IP=127.0.0.1\n");
+            Db.Config(App);
             File.Copy(new FileInfo("/usr/bin/mono-sgen").FullName, Path.Combine(Work, "ZalviVia"));
             Process.Start("chmod", $"+x \"{Work}/ZalviVia\"").WaitForExit();
         }
