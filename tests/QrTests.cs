@@ -79,10 +79,7 @@ namespace ZalviVia.Tests
 
         private static DataTable Visits()
         {
-            DataTable table = new DataTable();
-            using (var conn = new MySql.Data.MySqlClient.MySqlConnection("Server=127.0.0.1;Uid=DB_USER_PLACEHOLDER;Pwd=DB_PASSWORD_PLACEHOLDER;"))
-                new MySql.Data.MySqlClient.MySqlDataAdapter("SELECT * FROM MOTION.PTNT_DETL ORDER BY VIST_SN", conn).Fill(table);
-            return table;
+            return Db.Table("SELECT * FROM MOTION.PTNT_DETL ORDER BY VIST_SN");
         }
 
         [Theory]

@@ -1,6 +1,7 @@
 using MySql.Data.MySqlClient;
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -31,17 +32,25 @@ namespace ZalviVia.Tests
 
         public static int Exec(string sql, params object[] values)
         {
-            using (MySqlConnection conn = new MySqlConnection(Conn))
-            using (MySqlCommand cmd = new MySqlCommand(sql, conn))
-            {
-                for (int i = 0; i < values.Length; i++)
-                    cmd.Parameters.AddWithValue("@" + i, values[i]);
-                conn.Open();
-                return cmd.ExecuteNonQuery();
-            }
+            return Run(sql, values, cmd => cmd.ExecuteNonQuery());
         }
 
         public static object Scalar(string sql, params object[] values)
+        {
+            return Run(sql, values, cmd => cmd.ExecuteScalar());
+        }
+
+        public static DataTable Table(string sql)
+        {
+            return Run(sql, new object[0], cmd =>
+            {
+                DataTable table = new DataTable();
+                new MySqlDataAdapter(cmd).Fill(table);
+                return table;
+            });
+        }
+
+        private static T Run<T>(string sql, object[] values, Func<MySqlCommand, T> run)
         {
             using (MySqlConnection conn = new MySqlConnection(Conn))
             using (MySqlCommand cmd = new MySqlCommand(sql, conn))
@@ -49,7 +58,7 @@ namespace ZalviVia.Tests
                 for (int i = 0; i < values.Length; i++)
                     cmd.Parameters.AddWithValue("@" + i, values[i]);
                 conn.Open();
-                return cmd.ExecuteScalar();
+                return run(cmd);
             }
         }
 
