@@ -12,8 +12,11 @@ if [ -z "$DISPLAY" ]; then
     export DISPLAY=:98
     sleep 1
 fi
-export http_proxy="${http_proxy:-http://127.0.0.1:18765}"
-python3 "$root/stubs/webserver.py" "${http_proxy##*:}" "$root/run/releases" "$root/run/content" 2>/dev/null &
+# Unless the caller names a proxy, the web stand-in is the internet (http_proxy=http://127.0.0.1:9 is none).
+if [ -z "$http_proxy" ]; then
+    export http_proxy=http://127.0.0.1:18765
+    python3 "$root/stubs/webserver.py" 18765 "$root/run/releases" "$root/run/content" 2>/dev/null &
+fi
 # Mono runs under the name ZalviVia, so that Process.GetProcessesByName("ZalviVia") sees a running copy.
 cp -u "$(readlink -f "$(command -v mono)")" "$root/run/ZalviVia"
 cd "$root/run"
