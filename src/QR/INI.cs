@@ -16,28 +16,47 @@ namespace ZalviVia.QR
         }
 
         /// <summary>
+        /// Index of the key's line in [section], or -1. endOfSection is the index after the
+        /// section's last line (header or key), or -1 when there is no such section.
+        /// </summary>
+        private static int FindKey(List<string> lines, string section, string key, out int endOfSection)
+        {
+            string current = null;
+            endOfSection = -1;
+            for (int i = 0; i < lines.Count; i++)
+            {
+                string line = lines[i].Trim();
+                if (line.StartsWith("[") && line.EndsWith("]"))
+                {
+                    current = line.Substring(1, line.Length - 2).Trim();
+                    if (current == section)
+                        endOfSection = i + 1;
+                    continue;
+                }
+                int eq = line.IndexOf('=');
+                if (current == section && eq > 0)
+                {
+                    if (line.Substring(0, eq).Trim() == key)
+                        return i;
+                    endOfSection = i + 1;
+                }
+            }
+            return -1;
+        }
+
+        private static List<string> ReadLines(string path)
+        {
+            return File.Exists(path) ? new List<string>(File.ReadAllLines(path, Encoding.UTF8)) : new List<string>();
+        }
+
+        /// <summary>
         /// Returns the value of key in [section], or "" when the file, section or key is missing.
         /// </summary>
         public static string ReadConfig(string file, string section, string key)
         {
-            string path = FilePath(file);
-            if (!File.Exists(path))
-                return string.Empty;
-
-            string current = null;
-            foreach (string raw in File.ReadAllLines(path, Encoding.UTF8))
-            {
-                string line = raw.Trim();
-                if (line.StartsWith("[") && line.EndsWith("]"))
-                {
-                    current = line.Substring(1, line.Length - 2).Trim();
-                    continue;
-                }
-                int eq = line.IndexOf('=');
-                if (current == section && eq > 0 && line.Substring(0, eq).Trim() == key)
-                    return line.Substring(eq + 1).Trim();
-            }
-            return string.Empty;
+            List<string> lines = ReadLines(FilePath(file));
+            int at = FindKey(lines, section, key, out int endOfSection);
+            return at < 0 ? string.Empty : lines[at].Substring(lines[at].IndexOf('=') + 1).Trim();
         }
 
         /// <summary>
@@ -47,33 +66,11 @@ namespace ZalviVia.QR
         public static void WriteConfigIfNotExists(string file, string section, string key, string value)
         {
             string path = FilePath(file);
-            List<string> lines = new List<string>();
-            if (File.Exists(path))
-                lines.AddRange(File.ReadAllLines(path, Encoding.UTF8));
-            else
-                Directory.CreateDirectory(Path.GetDirectoryName(path));
+            List<string> lines = ReadLines(path);
+            if (FindKey(lines, section, key, out int insertAt) >= 0)
+                return;
 
-            string current = null;
-            int insertAt = -1;
-            for (int i = 0; i < lines.Count; i++)
-            {
-                string line = lines[i].Trim();
-                if (line.StartsWith("[") && line.EndsWith("]"))
-                {
-                    current = line.Substring(1, line.Length - 2).Trim();
-                    if (current == section)
-                        insertAt = i + 1;
-                    continue;
-                }
-                int eq = line.IndexOf('=');
-                if (current == section && eq > 0)
-                {
-                    if (line.Substring(0, eq).Trim() == key)
-                        return;
-                    insertAt = i + 1;
-                }
-            }
-
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
             if (insertAt < 0)
             {
                 lines.Add("[" + section + "]");
