@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Windows.Forms;
 using Xunit;
@@ -22,6 +23,25 @@ namespace ZalviVia.Tests
             Assert.Equal("COM9", INI.ReadConfig("rules", "Other", "QR_COM"));
             Assert.Equal("", INI.ReadConfig("rules", "Program_Setting", "SIGNAGE_DB_IP"));
             Assert.Equal("", INI.ReadConfig("missing", "Program_Setting", "QR_ENABLED"));
+        }
+
+        [Fact]
+        public void LogThatCannotBeWrittenIsDroppedAndTheCallReturns()
+        {
+            string work = Temp.Folder("unwritable-log");
+            File.WriteAllText(Path.Combine(work, "Log"), "a file where the Log folder belongs");
+            string before = Environment.CurrentDirectory;
+            Environment.CurrentDirectory = work;
+            try
+            {
+                LOG_FILE.LogWrite("사이니지 폼 시작");
+                LOG_FILE.QrLogWrite("QR 작업 시작");
+            }
+            finally
+            {
+                Environment.CurrentDirectory = before;
+            }
+            Assert.True(File.Exists(Path.Combine(work, "Log")));
         }
 
         [Theory]

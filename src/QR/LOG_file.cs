@@ -47,7 +47,8 @@ namespace ZalviVia.QR
             }
             catch (Exception ex)
             {
-                LogWrite("에러 : " + ex.ToString());
+                // 로그 파일에 쓸 수 없으므로 다시 LogWrite 하지 않음
+                System.Diagnostics.Trace.WriteLine("에러 : " + ex.ToString());
             }
         }
 
