@@ -90,10 +90,12 @@ namespace ZalviVia
 
             // SetIP must run first. It fills YKIHO and DEVICE_GROUP_IDX, which SelectContent
             // needs, and it may clear IsInterNet. The download runs in the constructor so
-            // contentInfos is filled before Load builds the playlist.
+            // contentInfos is filled before Load builds the playlist. Its progress goes through
+            // Invoke, which needs the form's window, so that is created first.
             if (Program.IsInterNet)
             {
                 SetIP();
+                this.CreateHandle();
                 ServerFileToLocalSave();
             }
 

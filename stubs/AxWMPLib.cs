@@ -71,13 +71,8 @@ namespace AxWMPLib
 
         private bool IsImage => Array.IndexOf(ImageExtensions, Path.GetExtension(url).ToLower()) >= 0;
 
-        // Like an ActiveX host, the player has its form's window created when its initialisation ends.
         public void BeginInit() { }
-        public void EndInit()
-        {
-            if (Parent != null && !Parent.IsHandleCreated)
-                Parent.Handle.ToString();
-        }
+        public void EndInit() { }
 
         private void RaiseState(int state)
         {
