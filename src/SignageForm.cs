@@ -74,6 +74,7 @@ namespace ZalviVia
         private string[] ports;
         private bool qrEnabled;
         private string CUR_QR = string.Empty;
+        private string CUR_DATA = string.Empty;
         private string CUR_patno = string.Empty;
         private string CUR_patnm = string.Empty;
         private string CUR_mobile_no = string.Empty;
@@ -860,8 +861,14 @@ namespace ZalviVia
                 //기본정보팝업창 보는중이면 실행하지 않고 넘어감.
                 if (this.isQrPopupFormOpen == false)
                 {
-                    data = sp.ReadExisting();
-                    OnQRCodeScanned(data);
+                    // A scan can arrive in several pieces, which are joined until its line end.
+                    CUR_DATA += sp.ReadExisting();
+                    if (CUR_DATA.IndexOfAny(new[] { '\r', '\n' }) >= 0)
+                    {
+                        data = CUR_DATA;
+                        CUR_DATA = string.Empty;
+                        OnQRCodeScanned(data);
+                    }
                 }
                 else
                 {

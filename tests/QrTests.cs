@@ -125,6 +125,18 @@ namespace ZalviVia.Tests
         }
 
         [Fact]
+        public void ScanArrivingInPiecesIsHandledOnceItsLineEndArrives()
+        {
+            Scan(Serial.Substring(0, 10));
+            Assert.Null(Popup);
+
+            Scan(Serial.Substring(10) + "\r\n");
+
+            Assert.Equal(1, Visits().Rows.Count);
+            Assert.Equal("접수성공", Shown(Popup));
+        }
+
+        [Fact]
         public void SecondScanWithinTenMinutesIsARepetition()
         {
             Scan(Serial + "\r\n");
