@@ -52,6 +52,7 @@ namespace ZalviVia.DB
             catch (Exception ex1)
             {
                 LOG_FILE.LogWrite($"에러 : {ex1.ToString()}");
+                return -1;
             }
 
             // The group row must match both YKIHO and DEVICE_GROUP_IDX taken from the device row,
@@ -74,6 +75,7 @@ namespace ZalviVia.DB
             catch (Exception ex1)
             {
                 LOG_FILE.LogWrite($"에러 : {ex1.ToString()}");
+                return -1;
             }
 
             return result;
@@ -136,6 +138,7 @@ namespace ZalviVia.DB
             catch (Exception ex1)
             {
                 LOG_FILE.LogWrite($"에러 : {ex1.ToString()}");
+                return -1;
             }
 
             return result;
