@@ -831,9 +831,17 @@ namespace ZalviVia
                 }
                 if (Port != null && !Port.IsOpen)
                 {
-                    Port.Open();
-                    //이전 포트에 있던 데이터(쓰레기 데이터) 삭제함.
-                    string existingData = Port.ReadExisting().ToLower();
+                    try
+                    {
+                        Port.Open();
+                        //이전 포트에 있던 데이터(쓰레기 데이터) 삭제함.
+                        string existingData = Port.ReadExisting().ToLower();
+                    }
+                    catch (Exception ex)
+                    {
+                        // 다른 프로그램이 포트를 쓰고 있는 등 열 수 없으면 QR 없이 사이니지만 실행
+                        QR.LOG_FILE.QrLogWrite("에러 : 포트 열기 실패 : " + ex.ToString());
+                    }
                 }
             }
             QR.LOG_FILE.QrLogWrite("QR QrSetting 종료");

@@ -166,6 +166,26 @@ namespace ZalviVia.Tests
         }
 
         [Fact]
+        public void PortThatCannotBeOpenedLeavesTheSignageFormWithoutQr()
+        {
+            const string unusable = "/dev/ttyUSB8";
+            File.WriteAllText(unusable, "not a terminal");
+            Db.Config(Application.StartupPath, $"QR_ENABLED=1\nQR_COM={unusable}\n");
+            try
+            {
+                using (SignageForm other = new SignageForm())
+                {
+                    Assert.False(other.Port.IsOpen);
+                    Assert.True(Program.IsInterNet);
+                }
+            }
+            finally
+            {
+                File.Delete(unusable);
+            }
+        }
+
+        [Fact]
         public void ScanWhilePopupIsOpenIsDrainedAndNotHandled()
         {
             form.isQrPopupFormOpen = true;
