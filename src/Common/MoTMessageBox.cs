@@ -58,7 +58,10 @@ namespace ZalviVia.Common
         {
             SetDesign();
 
-            return RadMessageBox.Show(parent, text, caption, buttons, GetRadMessageIcon(icon));
+            using (Bitmap radIcon = GetRadMessageIcon(icon))
+            {
+                return RadMessageBox.Show(parent, text, caption, buttons, radIcon);
+            }
         }
 
         private static Bitmap GetRadMessageIcon(RadMessageIcon icon)
@@ -66,13 +69,13 @@ namespace ZalviVia.Common
             switch (icon)
             {
                 case RadMessageIcon.Info:
-                    return new Bitmap(Resources.info);
+                    return Resources.info;
                 case RadMessageIcon.Question:
-                    return new Bitmap(Resources.Questions);
+                    return Resources.Questions;
                 case RadMessageIcon.Exclamation:
-                    return new Bitmap(Resources.warning);
+                    return Resources.warning;
                 case RadMessageIcon.Error:
-                    return new Bitmap(Resources.error);
+                    return Resources.error;
                 default:
                     return null;
             }
@@ -84,12 +87,12 @@ namespace ZalviVia.Common
             {
                 switch (id)
                 {
-                    case "Abort": return "";
+                    case "Abort": return "중단";
                     case "Cancel": return "취소";
-                    case "Ignore": return "";
+                    case "Ignore": return "무시";
                     case "No": return "아니오";
                     case "OK": return "확인";
-                    case "Retry": return "";
+                    case "Retry": return "다시 시도";
                     case "Yes": return "네";
                 }
                 return base.GetLocalizedString(id);
