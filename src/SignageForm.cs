@@ -678,6 +678,7 @@ namespace ZalviVia
 
                         // 설정한 시간만큼 이미지 재생
                         ImageDisplayTimer.Interval = fileTime * 1000;
+                        ImageDisplayTimer.Tick -= new System.EventHandler(ImageDisplayTimer_Tick);
                         ImageDisplayTimer.Tick += new System.EventHandler(ImageDisplayTimer_Tick);
 
                         value = e.newState;
@@ -1262,7 +1263,7 @@ namespace ZalviVia
             sb.AppendLine("     , DIAG_TP_CD = '" + CDC_VAL + "'");
             sb.AppendLine("     , STATUS_BOARD_CD = 'A'");
             sb.AppendLine("     , STATUS_TIME = NOW()");
-            sb.AppendLine("     , FRST_REG_ID = 'QR'");
+            sb.AppendLine("     , LAST_MOD_ID = 'QR'");
             sb.AppendLine("     , LAST_MOD_DT =  NOW() " );// 값 수정일시
             sb.AppendLine(" WHERE YKIHO = '" + YKIHO + "'");
             sb.AppendLine("   AND PAT_NO = '" + CUR_patno + "'");
