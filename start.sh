@@ -12,10 +12,11 @@ if [ -z "$DISPLAY" ]; then
     export DISPLAY=:98
     sleep 1
 fi
-# Unless the caller names a proxy, the web stand-in is the internet (http_proxy=http://127.0.0.1:9 is none).
+# Unless the caller names a proxy, the web stand-in is the internet (http_proxy=http://127.0.0.1:9 is none);
+# Mono trusts its update server's certificate from the store it keeps in run/tls.
 if [ -z "$http_proxy" ]; then
-    export http_proxy=http://127.0.0.1:18765
-    python3 "$root/stubs/webserver.py" 18765 "$root/run/releases" "$root/run/content" 2>/dev/null &
+    export http_proxy=http://127.0.0.1:18765 XDG_CONFIG_HOME="$root/run/tls"
+    python3 "$root/stubs/webserver.py" 18765 "$root/run/releases" "$root/run/content" "$root/run/tls" 2>/dev/null &
 fi
 # Mono runs under the name ZalviVia, so that Process.GetProcessesByName("ZalviVia") sees a running copy.
 cp -u "$(readlink -f "$(command -v mono)")" "$root/run/ZalviVia"

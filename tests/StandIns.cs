@@ -76,11 +76,13 @@ namespace ZalviVia.Tests
         }
     }
 
-    /// <summary>The web stand-in (stubs/webserver.py) on the port of http_proxy, serving Releases and Content.</summary>
+    /// <summary>The web stand-in (stubs/webserver.py) on the port of http_proxy, serving Releases and Content, and the
+    /// update server over TLS with the certificate in Tls, which a program run with XDG_CONFIG_HOME=Tls trusts.</summary>
     internal static class Web
     {
         public static string Releases => Temp.Folder("releases", false);
         public static readonly string Content = Temp.Folder("content");
+        public static readonly string Tls = Temp.Folder("tls");
         private static Process server;
 
         static Web()
@@ -94,7 +96,7 @@ namespace ZalviVia.Tests
         {
             if (server != null)
                 return;
-            server = Process.Start(new ProcessStartInfo("python3", $"\"{Temp.Root}/stubs/webserver.py\" {Port} \"{Releases}\" \"{Content}\"") { UseShellExecute = false });
+            server = Process.Start(new ProcessStartInfo("python3", $"\"{Temp.Root}/stubs/webserver.py\" {Port} \"{Releases}\" \"{Content}\" \"{Tls}\"") { UseShellExecute = false });
             Ui.PumpUntil(() => { try { new TcpClient("127.0.0.1", Port).Close(); return true; } catch (SocketException) { return false; } }, 10);
         }
 
@@ -183,6 +185,7 @@ namespace ZalviVia.Tests
             info.EnvironmentVariables["MONO_IOMAP"] = "all";
             info.EnvironmentVariables["PATH"] = Path.Combine(Temp.Root, "stubs", "bin") + ":" + Environment.GetEnvironmentVariable("PATH");
             info.EnvironmentVariables["SHUTDOWN_LOG"] = ShutdownLog;
+            info.EnvironmentVariables["XDG_CONFIG_HOME"] = Web.Tls;
             Process process = Process.Start(info);
             started.Add(process);
             return process;
