@@ -62,7 +62,7 @@ namespace ZalviVia.Common
                 }
 
                 // 서버에서 버전 파일 가져오기
-                string versionUrl = "https://api.dranono.com/signage/?type=version";
+                string versionUrl = "https://" + ServerAddr + "/?type=version";
                 LOG_FILE.LogWrite("업데이트 버전 텍스트 가져오기 주소 : " + versionUrl);
 
                 HttpWebRequest req = (HttpWebRequest)WebRequest.Create(versionUrl);
@@ -198,7 +198,7 @@ namespace ZalviVia.Common
                 LOG_FILE.LogWrite("UPDATE 4 - 백업 완료");
 
                 //파일 업데이트
-                string serverAddr = "https://api.dranono.com/signage/?type=program&folder=" + updateVersion;
+                string serverAddr = "https://" + ServerAddr + "/?type=program&folder=" + updateVersion;
 
                 LOG_FILE.LogWrite("업데이트 파일리스트 가져오기 주소 : " + serverAddr);
 
@@ -257,7 +257,7 @@ namespace ZalviVia.Common
                                 Directory.CreateDirectory(newfilePath);
                             }
 
-                            string serverDirAddr = "https://api.dranono.com/signage/?type=program&folder=" + updateVersion + "&Updatefolder=" + replaceDir;
+                            string serverDirAddr = "https://" + ServerAddr + "/?type=program&folder=" + updateVersion + "&Updatefolder=" + replaceDir;
 
                             LOG_FILE.LogWrite("폴더 내부 파일 가져오기 주소 : " + serverDirAddr);
 
@@ -335,7 +335,7 @@ namespace ZalviVia.Common
                 RestoreBackupFilesToOriginalFiles();
                 RestoreBackupFoldersToOriginalFiles();
 
-                LOG_FILE.LogWrite("에러 : Update : " + ex.Message.ToString());
+                LOG_FILE.LogWrite("에러 : Update : " + ex.Message);
                 Program.IsInterNet = false;
                 return false;
             }
