@@ -15,9 +15,9 @@ namespace ZalviVia.QR
 
         public static MySqlCommand SqlCmd = new MySqlCommand();
 
-        public static int GetSQLResult(string query, string sqlCommand, out DataTable result)
+        public static int GetSQLResult(string query, string sqlConn, out DataTable result)
         {
-            return GetSQLResult(query, sqlCommand, out result, new MySqlParameter[0]);
+            return GetSQLResult(query, sqlConn, out result, new MySqlParameter[0]);
         }
 
         /// <summary>
@@ -25,13 +25,13 @@ namespace ZalviVia.QR
         /// result is an empty or partly filled table, never null, so callers must check the code
         /// before reading rows.
         /// </summary>
-        public static int GetSQLResult(string query, string sqlCommand, out DataTable result, params MySqlParameter[] parameters)
+        public static int GetSQLResult(string query, string sqlConn, out DataTable result, params MySqlParameter[] parameters)
         {
             int returnVal = 0;
             result = new DataTable();
 
             var cmd = new MySqlCommand();
-            var conn = new MySqlConnection(sqlCommand);
+            var conn = new MySqlConnection(sqlConn);
 
             MySqlDataAdapter adapter = null;
             try
