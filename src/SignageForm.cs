@@ -117,7 +117,7 @@ namespace ZalviVia
             INI.WriteConfigIfNotExists("config", "Program_Setting", "QR_COM", "COM2");
             string qrEnabled_value = INI.ReadConfig("config", "Program_Setting", "QR_ENABLED");
             // Only the exact text "1" enables QR.
-            qrEnabled = qrEnabled_value == "1" ? true : false;
+            qrEnabled = qrEnabled_value == "1";
             string getPortName = INI.ReadConfig("config", "Program_Setting", "QR_COM");
             if (qrEnabled)
             {
@@ -312,7 +312,7 @@ namespace ZalviVia
         private void ServerFileToLocalSave()
         {
             QR.LOG_FILE.LogWrite("서버에서 컨텐츠 다운로드 시작");
-            DirectoryInfo di = new DirectoryInfo(@LocalFolder);
+            DirectoryInfo di = new DirectoryInfo(LocalFolder);
             if (di.Exists == false)
             {
                 di.Create();
@@ -415,7 +415,7 @@ namespace ZalviVia
                 // Any failure here switches to offline mode. Load then plays the list saved in
                 // SQLite by an earlier run instead of contentInfos.
                 Program.IsInterNet = false;
-                QR.LOG_FILE.LogWrite("에러 : ServerFileToLocalSave : " + ex.Message.ToString().Trim());
+                QR.LOG_FILE.LogWrite("에러 : ServerFileToLocalSave : " + ex.Message.Trim());
             }
         }
 
@@ -645,8 +645,6 @@ namespace ZalviVia
             // 다음 미디어 파일을 체크할 처리
             if (value == 8)
             {
-                value = e.newState;
-
                 // Wraps around the list. With EndIndex 3 the order is 1→2→3→1. An index outside
                 // 1..EndIndex is left unchanged.
                 if (StartIndex == EndIndex)
@@ -680,8 +678,6 @@ namespace ZalviVia
                         ImageDisplayTimer.Interval = fileTime * 1000;
                         ImageDisplayTimer.Tick -= new System.EventHandler(ImageDisplayTimer_Tick);
                         ImageDisplayTimer.Tick += new System.EventHandler(ImageDisplayTimer_Tick);
-
-                        value = e.newState;
 
                         // For images the index moves on now, so the MediaPlay after the timer
                         // shows the following item. Videos advance in the ended-state branch
@@ -772,7 +768,7 @@ namespace ZalviVia
             {
                 this.Invoke(new MethodInvoker(() =>
                 {
-                    QR.LOG_FILE.LogWrite("에러(파일 다운로드 완료 오류) : " + e.Error.Message.ToString());
+                    QR.LOG_FILE.LogWrite("에러(파일 다운로드 완료 오류) : " + e.Error.Message);
                 }));
             }
             if (CompleteFileCount == FileListCount)
@@ -836,7 +832,7 @@ namespace ZalviVia
                     {
                         Port.Open();
                         //이전 포트에 있던 데이터(쓰레기 데이터) 삭제함.
-                        string existingData = Port.ReadExisting().ToLower();
+                        Port.ReadExisting();
                     }
                     catch (Exception ex)
                     {
@@ -904,7 +900,7 @@ namespace ZalviVia
             // kept, so trailing characters such as line ends are dropped. idx is always 0 once
             // StartsWith has passed.
             QR.LOG_FILE.QrLogWrite("data : " + data);
-            if (data.Length > (24) && data.StartsWith("motion_"))
+            if (data.Length > 24 && data.StartsWith("motion_"))
             {
                 CUR_QR = data.Substring(idx, 25);
                 QR.LOG_FILE.QrLogWrite(CUR_QR);
@@ -1280,7 +1276,6 @@ namespace ZalviVia
             sb.AppendLine("                             AND PAT_NO = '" + CUR_patno + "'");
             sb.AppendLine("                             AND RSRV_DD = '" + DateTime.Now.ToString("yyyyMMdd") + "'");
             sb.AppendLine("                             AND PRGR_STAT_CD = 'A') a)");
-            DataTable dt = new DataTable();
             int rslt = DBConnect.execSQLRsltCnt(sb.ToString(), DBContactor.SQL_CONN_MOTION);
             if(rslt < 1)
             {
@@ -1337,7 +1332,6 @@ namespace ZalviVia
             string escapedStr = query.Replace("'", "");
             // Quotes are removed so the query text fits inside a single-quoted literal. The logged
             // text therefore differs from the query that ran.
-            DataTable dt = new DataTable();
             StringBuilder sb = new StringBuilder();
             sb.AppendLine("  INSERT INTO QR_CATCH_LOG  ");
             sb.AppendLine("       ( PAT_NO                      ");
@@ -1350,7 +1344,7 @@ namespace ZalviVia
             sb.AppendLine($"       , '{number}'                    ");
             sb.AppendLine("       , '" + escapedStr + "'                    ");
             sb.AppendLine("      , NOW())                       ");
-            int rslt = DBConnect.execSQLRsltCnt(sb.ToString(), DBContactor.SQL_CONN_MOTION);
+            DBConnect.execSQLRsltCnt(sb.ToString(), DBContactor.SQL_CONN_MOTION);
         }
 
         #endregion

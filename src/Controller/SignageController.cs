@@ -15,7 +15,7 @@ namespace ZalviVia.Controller
             this.Query = new SignageQuery();
         }
 
-        public ZalviVia.DB.SignageQuery Query
+        public SignageQuery Query
         {
             get { return m_Query; }
             set { m_Query = value; }

@@ -32,7 +32,7 @@ namespace ZalviVia.DB
                 // Colons become dashes, so "AA:BB:CC:DD:EE:FF" is looked up as
                 // "AA-BB-CC-DD-EE-FF". A nonzero code from DBConnect is returned before any row is
                 // read.
-                if ((result = DBConnect.GetSQLResult(sqlDevice.ToString(), DBContactor.SQL_CONN_SIGNAGE, out dtResult,
+                if ((result = DBConnect.GetSQLResult(sqlDevice, DBContactor.SQL_CONN_SIGNAGE, out dtResult,
                         new MySqlParameter("@deviceIdx", macAddress.Replace(":", "-")))) != 0)
                     return result;
 
@@ -61,7 +61,7 @@ namespace ZalviVia.DB
             dtResult = null;
             try
             {
-                if ((result = DBConnect.GetSQLResult(sqlDeviceGroup.ToString(), DBContactor.SQL_CONN_SIGNAGE, out dtResult,
+                if ((result = DBConnect.GetSQLResult(sqlDeviceGroup, DBContactor.SQL_CONN_SIGNAGE, out dtResult,
                         new MySqlParameter("@ykiho", item.Ykiho),
                         new MySqlParameter("@deviceGroupIdx", item.DeviceGroupIdx))) != 0)
                     return result;
